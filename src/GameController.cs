@@ -146,6 +146,10 @@ public class GameController : MonoBehaviour {
         arrowPosition = 0;
         menuArrow = GameObject.Find("Icon");
         menuArrow.SetActive(false);
+        backgroundController = GameObject.Find("Background").GetComponent<BackgroundController>();
+        backgroundController.SetBackground(stageConfig.currentLevel);
+        audioController = GameObject.Find("Song").GetComponent<AudioController>();
+        audioController.SetBackgroundSong(stageConfig.currentLevel);
 
         // Level 0 is the start menu, 7 the intro or final scene, 10 the intro cutscene; any other
         // number is a playable stage and needs every UI object found below.

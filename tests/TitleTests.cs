@@ -1,0 +1,91 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TitleTests
+{
+    static int Zombies()
+    {
+        return Engine.Objects.Count(go => go.name == "Zombie(Clone)");
+    }
+
+    [Fact]
+    public void NewRunResetsStatsAndZombiesRiseUntilMoreThanTwenty()
+    {
+        PlayerStats.Lifes = 0;
+        PlayerStats.Water = 5;
+        PlayerStats.Kills = 42;
+        Game.Start("Stage00_Start");
+        Assert.Equal(new[] { 3, 30, 100, 100, 0, 0 },
+            new[] { PlayerStats.Lifes, PlayerStats.Ammo, PlayerStats.Water, PlayerStats.Food, PlayerStats.Kills, PlayerStats.Money });
+
+        Game.Do("wait 1.5");
+        GameObject zombie = Engine.Objects.First(go => go.name == "Zombie(Clone)");
+        Assert.False(zombie.GetComponent<ZombieController>().alive);
+        Game.Do("wait 1");
+        Assert.True(zombie.GetComponent<ZombieController>().alive);
+
+        Game.Do("wait 30");
+        Assert.Equal(21, Zombies());
+        Game.Do("wait 5");
+        Assert.Equal(21, Zombies());
+    }
+
+    [Fact]
+    public void CursorWrapsAndTheArrowFollows()
+    {
+        Game.Start("Stage00_Start");
+        Game.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0", "wait 0.3");
+        Assert.Equal(2, Game.Get<MenuController>("CanvasMenu").CurrentPosition);
+        Assert.Equal(GameObject.Find("CursorPos3").transform.position.y, GameObject.Find("Icon").transform.position.y);
+
+        Game.Do("axis Vertical -1", "wait 0.1", "axis Vertical 0", "wait 0.3");
+        Assert.Equal(0, Game.Get<MenuController>("CanvasMenu").CurrentPosition);
+        Assert.Equal(GameObject.Find("CursorPos1").transform.position.y, GameObject.Find("Icon").transform.position.y);
+    }
+
+    [Theory]
+    [InlineData(0, "Stage01")]
+    [InlineData(1, "Stage01_Endless")]
+    public void ReturnFadesToTheChosenStage(int downs, string scene)
+    {
+        Game.Start("Stage00_Start");
+        for (int i = 0; i < downs; i++)
+        {
+            Game.Do("axis Vertical -1", "wait 0.1", "axis Vertical 0", "wait 0.3");
+        }
+        Assert.StartsWith("-- Stage00_Start", Game.Do("press Return", "wait 0.5"));
+        Assert.StartsWith("-- " + scene + " ", Game.Do("wait 1"));
+    }
+
+    [Fact]
+    public void ReturnOnQuitEndsTheProgram()
+    {
+        Game.Start("Stage00_Start");
+        Game.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0", "press Return");
+        Assert.True(Engine.Quit);
+    }
+
+    [Fact]
+    public void TitleTextBlinksEveryHalfSecond()
+    {
+        Game.Start("Stage00_Start");
+        Text text = Game.Get<Text>("txtPressStart");
+        float first = text.color.a;
+        Game.Do("wait 0.5");
+        Assert.Equal(1f - first, text.color.a);
+        Game.Do("wait 0.5");
+        Assert.Equal(first, text.color.a);
+    }
+
+    [Fact]
+    public void EachLevelSetsItsBackgroundAndSong()
+    {
+        Game.Start("Stage01");
+        Assert.Equal("background of level 1", Game.Get<SpriteRenderer>("Background").sprite.name);
+        AudioSource song = Game.Get<AudioSource>("Song");
+        Assert.Equal("song of level 1", song.clip.name);
+        Assert.True(song.isPlaying);
+    }
+}
