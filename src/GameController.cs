@@ -328,6 +328,7 @@ public class GameController : MonoBehaviour {
                 Invoke("SetPlayerToWalk", 0f);
                 Invoke("ShowStartBoards", 0f);
                 Invoke("InvokeZombieRespaw", 2f);
+                Invoke("InvokeMutantRespaw", 2f);
                 Invoke("InvokeWaterDecrease", 0);
                 Invoke("InvokeFoodDecrease", 0);
                 // Started 1 second late so the Endless clock shows 00:00 for a full second before
@@ -791,9 +792,7 @@ public class GameController : MonoBehaviour {
                     if (mutantPosition > player.transform.position.x)
                     {
                         instance.GetComponent<MonsterController>().direction = Direction.Left;
-                        // Endless flips the mutant with zombieMaster's scale, unlike Normal above,
-                        // which uses mutantMaster's.
-                        instance.transform.localScale = new Vector3(-zombieMaster.transform.localScale.x, zombieMaster.transform.localScale.y, zombieMaster.transform.localScale.z);
+                        instance.transform.localScale = new Vector3(-mutantMaster.transform.localScale.x, mutantMaster.transform.localScale.y, mutantMaster.transform.localScale.z);
                     }
                     else if (mutantPosition < player.transform.position.x)
                     {

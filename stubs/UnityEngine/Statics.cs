@@ -161,7 +161,8 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message);
+            string where = (exception.StackTrace ?? string.Empty).Split('\n')[0].Trim();
+            Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + where);
         }
     }
 
