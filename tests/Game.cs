@@ -26,12 +26,17 @@ static class Game
     /// <summary>Runs the commands and returns what Debug.Log printed meanwhile.</summary>
     public static string Log(params string[] commands)
     {
+        return Log(() => Do(commands));
+    }
+
+    public static string Log(Action action)
+    {
         TextWriter console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
         try
         {
-            Do(commands);
+            action();
         }
         finally
         {
