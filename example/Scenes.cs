@@ -117,11 +117,11 @@ public static class Scenes
         bool runner = mode == GameController.GameMode.Runner;
         GameController game = Common(level, mode);
         var config = game.GetComponent<StageConfiguration>();
-        config.timer = runner ? 20 : 45;
+        config.timer = runner ? 20 : 30;
         config.maxAmmo = 30;
         config.zombieRespawWaitForSeconds = 5f;
-        config.decreaseWaterWaitForSeconds = 0.5f;
-        config.decreaseFoodWaitForSeconds = 0.6f;
+        config.decreaseWaterWaitForSeconds = 0.35f;
+        config.decreaseFoodWaitForSeconds = 0.45f;
         config.increaseAmmo = 10;
         config.increaseWater = 25;
         config.increaseFood = 25;

@@ -32,7 +32,7 @@ public class EndlessTests
         string screen = Game.Do("wait 0.5");
         Assert.StartsWith("-- Stage01_Endless ", screen);
         Assert.DoesNotContain("txtAbout", screen);
-        Assert.Contains("LabelLifes: 2\nLabelBullets: 30 / 30\nLabelZombies: 5\nLabelMoney: 10\nLabelTimer: 00:00\nWaterBar: 79\nFoodBar: 99\n", screen);
+        Assert.Contains("LabelLifes: 2\nLabelBullets: 30 / 30\nLabelZombies: 5\nLabelMoney: 10\nLabelTimer: 00:00\nWaterBar: 78\nFoodBar: 98\n", screen);
         Assert.Contains("StagelLabel: E n d l e s s \nStagelGoal: J u s t   S u r v i v e ! \n", screen);
         Assert.Contains("LabelTimer: 00:01\n", Game.Do("wait 0.6"));
         Assert.Null(GameObject.Find("Zombies/Zombie(Clone)"));

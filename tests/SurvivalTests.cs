@@ -20,7 +20,7 @@ public class SurvivalTests
         string screen = Game.Do("wait 1", "press Space", "wait 0.3");
         Assert.Contains("WaterBar: 32\nFoodBar: 99\n", screen);
         Assert.DoesNotContain("txtAboutStatus", screen);
-        screen = Game.Do("wait 0.8");
+        screen = Game.Do("wait 0.5");
         Assert.Contains("WaterBar: 30\nFoodBar: 98\n", screen);
         Assert.Contains("txtAboutStatus: I'm thirst!", screen);
         Assert.DoesNotContain("txtAboutStatus", Warning(100, 100));
