@@ -14,7 +14,6 @@ public static class Program
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? args[0] : "Stage00_Start");
-        Engine.Frame();
         Console.Write(Screen());
         string line;
         while (!Engine.Quit && (line = Console.ReadLine()) != null)
@@ -29,7 +28,7 @@ public static class Program
 
     /// <summary>
     /// A new run. The title's first frame sets the new run's stats (lives, ammo, water, food), as
-    /// the game always begins there; then the named scene loads.
+    /// the game always begins there; then the named scene loads and runs its first frame.
     /// </summary>
     public static void Start(string scene)
     {
@@ -41,6 +40,7 @@ public static class Program
             Engine.Frame();
             Engine.Load(scene);
         }
+        Engine.Frame();
     }
 
     /// <summary>wait S, press NAME, hold NAME, release NAME, axis NAME VALUE.</summary>

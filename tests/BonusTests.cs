@@ -18,7 +18,7 @@ public class BonusTests
     [Fact]
     public void AfterTheIntroEachStepPushesTheHeroOn()
     {
-        Game.Start("Stage02_Bonus");
+        Program.Start("Stage02_Bonus");
         string screen = Game.Do("wait 1", "press Return", "wait 0.1");
         Assert.Contains("StagelLabel: B o n u s \nStagelGoal: J u s t   R u n .   G o ! \nLabelBonusDrops: B o n u s   D r o p s\n", screen);
         Assert.Contains("LabelTimer: 00:19", screen);
@@ -37,7 +37,7 @@ public class BonusTests
     [Fact]
     public void ZombiesRiseBehindEveryFourTenthsAndChaseAtThreeASecond()
     {
-        Game.Start("Stage02_Bonus");
+        Program.Start("Stage02_Bonus");
         Game.Do("wait 1", "press Space", "wait 0.5");
         ZombieController[] zombies = Engine.Objects.Where(go => go.name == "Zombie(Clone)").Select(go => go.GetComponent<ZombieController>()).ToArray();
         Assert.Equal(2, zombies.Length);
@@ -51,7 +51,7 @@ public class BonusTests
     [Fact]
     public void StandingStillAZombieTouchFailsTheBonus()
     {
-        Game.Start("Stage02_Bonus");
+        Program.Start("Stage02_Bonus");
         string screen = Game.Do("wait 1", "press Space", "wait 8");
         Assert.Contains("LabelCompleted: B o n u s   F a i l e d ! ", screen);
         Assert.True(Game.Get<PlayerController>("Player").isDead);
@@ -62,7 +62,7 @@ public class BonusTests
     [Fact]
     public void EightStepsASecondOutrunThemUntilTheCountdownEnds()
     {
-        Game.Start("Stage02_Bonus");
+        Program.Start("Stage02_Bonus");
         Game.Do("wait 1", "press Space");
         string screen = Steps(85);
         Assert.Contains("LabelTimer: 00:00", screen);
@@ -73,7 +73,7 @@ public class BonusTests
     [Fact]
     public void AZombieReachingTheEndWallDies()
     {
-        Game.Start("Stage02_Bonus");
+        Program.Start("Stage02_Bonus");
         Game.Do("wait 1", "press Space");
         ZombieController zombie = WaveTests.Zombie(GameObject.Find("EndWall").transform.position.x - 2f, Direction.Right);
         Game.Do("wait 1.2");

@@ -22,7 +22,7 @@ public class EndlessTests
     [Fact]
     public void FromTheTitleEndlessStartsAtOnceAndTheClockCountsUp()
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         PlayerStats.Lifes = 2;
         PlayerStats.Ammo = 3;
         PlayerStats.Kills = 5;
@@ -52,7 +52,7 @@ public class EndlessTests
     [Fact]
     public void SpawnedMutantsKeepTheirPrefabsSizeAndFaceTheirWay()
     {
-        Game.Start("Stage01_Endless");
+        Program.Start("Stage01_Endless");
         PlayerStats.Lifes = 99;
         var mutants = new System.Collections.Generic.List<GameObject>();
         for (int i = 0; i < 8; i++)
@@ -68,7 +68,7 @@ public class EndlessTests
     [Fact]
     public void MutantsWalkAtTheHeroAndTurnToFaceHim()
     {
-        Game.Start("Stage01_Endless");
+        Program.Start("Stage01_Endless");
         MonsterController right = Mutant(5f), wrong = Mutant(-5f);
         wrong.direction = Direction.Left;
         float x = right.transform.position.x;
@@ -81,7 +81,7 @@ public class EndlessTests
     [Fact]
     public void AMutantTouchCostsALifeUnlessTheHeroGetsAway()
     {
-        Game.Start("Stage01_Endless");
+        Program.Start("Stage01_Endless");
         MonsterController mutant = Mutant(0f);
         Game.Do("wait 1.7");
         Assert.True(mutant.attacking);
@@ -102,7 +102,7 @@ public class EndlessTests
     [Fact]
     public void ABulletKillsAMutantAndCountsItWithNoDrop()
     {
-        Game.Start("Stage01_Endless");
+        Program.Start("Stage01_Endless");
         MonsterController mutant = Mutant(4f);
         Game.Do("wait 0.3", "press Mouse0", "wait 0.5");
         Assert.False(mutant.alive);

@@ -6,7 +6,7 @@ public class FinalTests
     [Fact]
     public void TheBotWalksAndTalksThenTheCreditsCycleAndReturnGoesBack()
     {
-        Game.Start("Stage07_Final");
+        Program.Start("Stage07_Final");
         Transform bot = GameObject.Find("Player").transform, cam = GameObject.Find("Main Camera").transform;
         float x = bot.position.x;
         Assert.DoesNotContain("txtAbout", Game.Do("wait 0.9"));
@@ -42,7 +42,7 @@ public class FinalTests
     [Fact]
     public void TheCutsceneHidesTheHero()
     {
-        Game.Start("Stage10_Intro");
+        Program.Start("Stage10_Intro");
         Assert.False(Game.Get<SpriteRenderer>("Player").enabled);
     }
 }

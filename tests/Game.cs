@@ -5,15 +5,9 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Drives the example as a player does: a new run at a scene, then typed commands.</summary>
+/// <summary>Drives the example as a player does: typed commands after Program.Start.</summary>
 static class Game
 {
-    public static void Start(string scene)
-    {
-        Program.Start(scene);
-        Engine.Frame();
-    }
-
     public static string Do(params string[] commands)
     {
         foreach (string command in commands)

@@ -8,7 +8,7 @@ public class SteamTests
     [Fact]
     public void TheFiveHundredthKillUnlocksItsAchievement()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "wait 0.5");
         PlayerStats.Kills = 499;
         WaveTests.Zombie(GameObject.Find("Player").transform.position.x + 4f, Direction.Left);
@@ -24,7 +24,7 @@ public class SteamTests
     [InlineData("Stage01_Endless", 499, "")]
     public void OnlyTheHighestTierReachedIsUnlockedAndNoneInEndless(string scene, int kills, string expected)
     {
-        Game.Start(scene);
+        Program.Start(scene);
         PlayerStats.Kills = kills;
         Assert.Equal(expected, Game.Log(() => Manager.IncreaseZombiesKilled()));
     }
@@ -32,7 +32,7 @@ public class SteamTests
     [Fact]
     public void TheTitleHasNoSteamAndSendsNothingOnQuit()
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         string log = Game.Log("axis Vertical 1", "wait 0.1", "press Return");
         Assert.True(Engine.Quit);
         Assert.Equal("", log);

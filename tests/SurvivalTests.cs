@@ -15,7 +15,7 @@ public class SurvivalTests
     [Fact]
     public void WaterAndFoodFallEachTickAndTheHeroWarns()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         PlayerStats.Water = 33;
         string screen = Game.Do("wait 1", "press Space", "wait 0.3");
         Assert.Contains("WaterBar: 32\nFoodBar: 99\n", screen);
@@ -29,7 +29,7 @@ public class SurvivalTests
     [Fact]
     public void BothLowNamesTheLowerAndZeroKills()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "wait 0.1");
         Assert.Contains("txtAboutStatus: I'm hunger!", Warning(100, 30));
         Assert.Contains("txtAboutStatus: I'm thirst!", Warning(20, 25));
@@ -44,7 +44,7 @@ public class SurvivalTests
     [Fact]
     public void ZombieTouchCostsALifeThenTheHeroBlinksUntouchable()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space");
         float x = Hero.transform.position.x;
         ZombieController zombie = WaveTests.Zombie(x, Direction.Left);
@@ -65,7 +65,7 @@ public class SurvivalTests
     [Fact]
     public void TheLastLifeEndsTheRunAndReturnsToTheTitle()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space");
         PlayerStats.Lifes = 1;
         PlayerStats.Kills = 7;
@@ -85,7 +85,7 @@ public class SurvivalTests
     [Fact]
     public void PauseStopsTimeAndTheMenuResumesOrQuits()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("press Escape", "wait 1");
         Assert.Equal(1f, Time.timeScale);
         Game.Do("press Space", "wait 1");
@@ -112,7 +112,7 @@ public class SurvivalTests
     [Fact]
     public void VolumeKeysMoveTheSourcesWithinZeroAndOne()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         AudioSource song = Game.Get<AudioSource>("Song"), shot = Game.Get<AudioSource>("Audio/Shoot");
         Game.Do("hold L", "wait 1", "release L");
         Assert.Equal(0f, song.volume);

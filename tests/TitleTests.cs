@@ -16,7 +16,7 @@ public class TitleTests
         PlayerStats.Lifes = 0;
         PlayerStats.Water = 5;
         PlayerStats.Kills = 42;
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         Assert.Equal(new[] { 3, 30, 100, 100, 0, 0 },
             new[] { PlayerStats.Lifes, PlayerStats.Ammo, PlayerStats.Water, PlayerStats.Food, PlayerStats.Kills, PlayerStats.Money });
 
@@ -35,7 +35,7 @@ public class TitleTests
     [Fact]
     public void CursorWrapsAndTheArrowFollows()
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         Game.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0", "wait 0.3");
         Assert.Equal(2, Game.Get<MenuController>("CanvasMenu").CurrentPosition);
         Assert.Equal(GameObject.Find("CursorPos3").transform.position.y, GameObject.Find("Icon").transform.position.y);
@@ -50,7 +50,7 @@ public class TitleTests
     [InlineData(1, "Stage01_Endless")]
     public void ReturnFadesToTheChosenStage(int downs, string scene)
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         for (int i = 0; i < downs; i++)
         {
             Game.Do("axis Vertical -1", "wait 0.1", "axis Vertical 0", "wait 0.3");
@@ -62,7 +62,7 @@ public class TitleTests
     [Fact]
     public void ReturnOnQuitEndsTheProgram()
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         Game.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0", "press Return");
         Assert.True(Engine.Quit);
     }
@@ -70,7 +70,7 @@ public class TitleTests
     [Fact]
     public void TitleTextBlinksEveryHalfSecond()
     {
-        Game.Start("Stage00_Start");
+        Program.Start("Stage00_Start");
         Text text = Game.Get<Text>("txtPressStart");
         float first = text.color.a;
         Game.Do("wait 0.5");
@@ -82,7 +82,7 @@ public class TitleTests
     [Fact]
     public void EachLevelSetsItsBackgroundAndSong()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Assert.Equal("background of level 1", Game.Get<SpriteRenderer>("Background").sprite.name);
         AudioSource song = Game.Get<AudioSource>("Song");
         Assert.Equal("song of level 1", song.clip.name);

@@ -20,7 +20,7 @@ public class WaveTests
     [Fact]
     public void IntroTalksOneLineEveryFourSecondsAndASkipStartsTheStage()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Assert.DoesNotContain("txtAbout", Game.Do("press Space", "wait 0.5"));
         string screen = Game.Do("wait 0.6");
         Assert.Contains("txtAbout: Where is everybody?", screen);
@@ -41,7 +41,7 @@ public class WaveTests
     [Fact]
     public void IntroEndsByItselfFourSecondsAfterTheLastLine()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Assert.Contains("txtAbout: I have to hold on until help comes.", Game.Do("wait 12.9"));
         Assert.DoesNotContain("StagelLabel", Program.Screen());
         Assert.Contains("StagelLabel: W a v e   1 ", Game.Do("wait 0.2"));
@@ -50,7 +50,7 @@ public class WaveTests
     [Fact]
     public void HeroWalksTurnsAndShootsAZombieDead()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "axis Horizontal -1", "wait 1.5");
         Assert.Equal(-1.12f, Hero.transform.localScale.x);
         Assert.InRange(Hero.GetComponent<Rigidbody2D>().velocity.x, -5.1f, -4.9f);
@@ -79,7 +79,7 @@ public class WaveTests
     [Fact]
     public void ShotsNeedAmmoAndThreeTenthsOfASecond()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "wait 0.1");
         PlayerStats.Ammo = 2;
         Game.Do("hold XButton", "wait 0.3");
@@ -92,7 +92,7 @@ public class WaveTests
     [Fact]
     public void ZombiesRiseAtTheHerosSidesAfterTwoSecondsAndWalkAtHim()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "wait 1.9");
         Assert.Null(GameObject.Find("Zombies/Zombie(Clone)"));
         Game.Do("wait 0.2");
@@ -114,7 +114,7 @@ public class WaveTests
     [InlineData("Money", "Audio/Coin", 0, 5)]
     public void PickupsAddTheStageAmountUpToTheCap(string drop, string sound, int before, int after)
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         Game.Do("wait 1", "press Space", "wait 0.05");
         var stat = typeof(PlayerStats).GetProperty(drop == "Ammo" ? "Ammo" : drop == "Life" ? "Lifes" : drop);
         stat.SetValue(null, before);
@@ -131,7 +131,7 @@ public class WaveTests
     [Fact]
     public void CountdownEndClearsTheWaveAndLoadsTheNextStage()
     {
-        Game.Start("Stage01");
+        Program.Start("Stage01");
         PlayerStats.Lifes = 99;
         Game.Do("wait 1", "press Space", "wait 25");
         ZombieController[] zombies = Engine.Objects.Select(go => go.GetComponent<ZombieController>()).Where(z => z != null).ToArray();
