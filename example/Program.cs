@@ -79,7 +79,11 @@ public static class Program
         }
     }
 
-    /// <summary>The scene and its scaled time, then each active Text that shows something and the width of each active bar.</summary>
+    /// <summary>
+    /// The scene and its scaled time, then for each active object: its Text if it shows something,
+    /// its width if it is a bar, its position (and sprite) if its SpriteRenderer is on, and its
+    /// clip and volume if its AudioSource plays.
+    /// </summary>
     public static string Screen()
     {
         var screen = new StringBuilder("-- " + Engine.SceneName + " at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
@@ -94,6 +98,18 @@ public static class Program
             if (image != null && go.name.EndsWith("Bar"))
             {
                 screen.AppendLine(go.name + ": " + image.rectTransform.sizeDelta.x.ToString(CultureInfo.InvariantCulture));
+            }
+            SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.enabled)
+            {
+                Vector3 at = go.transform.position;
+                screen.AppendLine(go.name + ": " + (sprite.sprite != null ? sprite.sprite.name + " " : "") + "at "
+                    + at.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + at.y.ToString("0.0", CultureInfo.InvariantCulture));
+            }
+            AudioSource audio = go.GetComponent<AudioSource>();
+            if (audio != null && audio.isPlaying)
+            {
+                screen.AppendLine(go.name + ": " + (audio.clip != null ? audio.clip.name + ", " : "") + "volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
         }
         return screen.ToString();

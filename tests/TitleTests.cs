@@ -88,4 +88,26 @@ public class TitleTests
         Assert.Equal("song of level 1", song.clip.name);
         Assert.True(song.isPlaying);
     }
+
+    [Fact]
+    public void TheScreenShowsShownSpritesAndPlayingSounds()
+    {
+        Program.Start("Stage00_Start");
+        Assert.Contains("Icon: at -2.0, 0.0\n", Program.Screen());
+        Assert.Contains("Icon: at -2.0, -1.0\n", Game.Do("axis Vertical -1", "wait 0.1", "axis Vertical 0"));
+
+        Program.Start("Stage01");
+        string screen = Game.Do("wait 1", "press Space");
+        Assert.Contains("Background: background of level 1 at 0.0, 0.0\n", screen);
+        Assert.Contains("Song: song of level 1, volume 0.15\n", screen);
+        Assert.Contains("Player: at 0.0, -3.5\n", screen);
+        screen = Game.Do("axis Horizontal 1", "hold L", "wait 0.1", "release L", "axis Horizontal 0");
+        Assert.Contains("Song: song of level 1, volume 0.10\n", screen);
+        Assert.DoesNotContain("Player: at 0.0,", screen);
+
+        Program.Start("Stage10_Intro");
+        screen = Program.Screen();
+        Assert.Contains("ZombieBot: at 4.0, -3.8\n", screen);
+        Assert.DoesNotContain("Player:", screen);
+    }
 }
