@@ -1,6 +1,6 @@
 // Stand-in for the Steam client (not Steam): SteamManager, and the SteamUserStats calls that
-// SteamScript makes. It records the unlocked achievements and the best score of each
-// leaderboard, and prints each record with Debug.Log.
+// SteamScript makes. It prints each unlocked achievement, and each leaderboard score with the
+// best one the leaderboard keeps, with Debug.Log.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,12 +19,10 @@ namespace Steamworks
 {
     public static class SteamUserStats
     {
-        static readonly HashSet<string> achievements = new HashSet<string>();
         static readonly Dictionary<string, int> leaderboards = new Dictionary<string, int>();
 
         public static bool SetAchievement(string name)
         {
-            achievements.Add(name);
             Debug.Log("Steam: achievement " + name + " unlocked");
             return true;
         }
