@@ -18,8 +18,8 @@ public class BlinkingText : MonoBehaviour {
     {
         while (true)
         {
-            // Alpha is matched as text, so only exactly 0 or 1 flip; each new alpha holds for half
-            // a second.
+            // Alpha is matched as text: exactly 0 turns to 1, any other alpha to 0; each new alpha
+            // holds for half a second.
             switch (text.color.a.ToString())
             {
                 case "0":
@@ -27,6 +27,7 @@ public class BlinkingText : MonoBehaviour {
                     yield return new WaitForSeconds(.5f);
                     break;
                 case "1":
+                default:
                     text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
                     yield return new WaitForSeconds(.5f);
                     break;

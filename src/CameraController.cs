@@ -101,7 +101,7 @@ public class CameraController : MonoBehaviour
         // quit branch can act.
         if (menuActive || (stageConfig.currentLevel == 0) || (stageConfig.currentLevel == 7))
         {
-            if (Input.GetKey(KeyCode.Return) || (Input.GetButtonDown("StartButton")))
+            if (Input.GetKeyDown(KeyCode.Return) || (Input.GetButtonDown("StartButton")))
             {
                 if (MenuController != null)
                 {

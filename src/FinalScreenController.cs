@@ -19,6 +19,8 @@ public class FinalScreenController : MonoBehaviour {
 
     private bool playerDone;
 
+    private bool returning;
+
 	// Use this for initialization
 	void Start () {
       // This Player must carry a BotPlayer, which Update reads every frame.
@@ -114,10 +116,11 @@ public class FinalScreenController : MonoBehaviour {
         StartCoroutine(ShowCredits());
       }
 
-      if (endingDone && endingDone) {
+      if (endingDone && endingDone && !returning) {
         if (Input.GetMouseButton(0) || Input.GetKeyDown(KeyCode.Escape) ||
             Input.GetKeyDown(KeyCode.Return)) {
           // The return to the title waits 5 seconds, then goes through the camera's fade.
+          returning = true;
           StartCoroutine(ChangeToScene("Stage00_Start"));
         }
       }

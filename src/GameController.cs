@@ -928,9 +928,9 @@ public class GameController : MonoBehaviour {
     {
         while (true)
         {
+            yield return timerDecrease;
             timer--;
             labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
-            yield return timerDecrease;
         }
     }
 

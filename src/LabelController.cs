@@ -20,6 +20,8 @@ public class LabelController : MonoBehaviour
     void Start ()
     {
         canvasGroup = GetComponent<CanvasGroup>();
+        // OnEnable has already started this fade and disable; restarting them leaves one of each.
+        StopAllCoroutines();
         FadeIn();
         StartCoroutine(Disable());
     }

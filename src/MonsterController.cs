@@ -90,8 +90,8 @@ public class MonsterController : MonoBehaviour
 
     IEnumerator AttackPlayer()
     {
-        // Damage lands 1.75 seconds after contact. If the player leaves the trigger first,
-        // OnTriggerExit2D stops this coroutine and no life is lost.
+        // Damage lands 1.75 seconds after contact. If the player leaves the trigger first, or the
+        // monster is killed, OnTriggerExit2D or KillZombie stops this coroutine and no life is lost.
         yield return new WaitForSeconds(1.75f);
 
 
@@ -128,6 +128,10 @@ public class MonsterController : MonoBehaviour
     {
         alive = false;
         anim.SetTrigger("Dying");
+        if (AttackCoroutine != null)
+        {
+            StopCoroutine(AttackCoroutine);
+        }
 
     }
 

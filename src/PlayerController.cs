@@ -64,6 +64,12 @@ public class PlayerController : MonoBehaviour
     string lastStepPressed;
     float timePressed;
 
+    /// <summary>
+    /// Step presses that Update saw, kept until FixedUpdate takes them: a press lasts one frame, and
+    /// a frame may have no physics step or several.
+    /// </summary>
+    bool leftTriggerDown, rightTriggerDown, bothKeysDown;
+
     // Use this for initialization
     void Start ()
     {
@@ -220,6 +226,12 @@ public class PlayerController : MonoBehaviour
         
         if (gameController.gameMode.Equals(GameController.GameMode.Runner)) {
             anim.SetFloat("Speed", Mathf.Abs(rb2d.velocity.x));
+
+            if (!gameController.isPaused) {
+                leftTriggerDown |= Input.GetButtonDown("LeftTrigger") && !Input.GetButtonDown("RightTrigger");
+                rightTriggerDown |= Input.GetButtonDown("RightTrigger") && !Input.GetButtonDown("LeftTrigger");
+                bothKeysDown |= Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.D);
+            }
         }
     }
 
@@ -317,7 +329,7 @@ public class PlayerController : MonoBehaviour
 
             // A trigger step counts only when it differs from the last step. Each accepted step
             // adds speed × 3.3 force, for example 5 × 3.3 = 16.5.
-            if (Input.GetButtonDown("LeftTrigger") && !Input.GetButtonDown("RightTrigger") && canWalk && !isDead) {
+            if (leftTriggerDown && canWalk && !isDead) {
                 timePressed += Time.deltaTime;
 
                 // "B" marks a both-keys step, after which either trigger is accepted.
@@ -328,7 +340,7 @@ public class PlayerController : MonoBehaviour
                 }
             }
             
-            if (Input.GetButtonDown("RightTrigger") && !Input.GetButtonDown("LeftTrigger") && canWalk && !isDead) {
+            if (rightTriggerDown && canWalk && !isDead) {
                 timePressed += Time.deltaTime;
 
                 if (lastStepPressed == "L" || lastStepPressed == "B" || lastStepPressed == string.Empty) {
@@ -339,7 +351,7 @@ public class PlayerController : MonoBehaviour
             }
 
             // A and D pressed in the same frame count as a both-keys step.
-            if (Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.D) && canWalk && !isDead) {
+            if (bothKeysDown && canWalk && !isDead) {
                 timePressed += Time.deltaTime;
 
                 if (lastStepPressed == "L" || lastStepPressed == "R" || lastStepPressed == string.Empty) {
@@ -349,11 +361,12 @@ public class PlayerController : MonoBehaviour
                 }
             }
 
-            // Clears the last step on any physics step without a fresh A or D press, after which
-            // any step is accepted.
-            if (!Input.GetKeyDown(KeyCode.A) && !Input.GetKeyDown(KeyCode.D) && canWalk && !isDead) {
+            // Clears a both-keys step on any physics step without a fresh A and D press, so A and D
+            // together can step again; the triggers still have to alternate.
+            if (lastStepPressed == "B" && !bothKeysDown && canWalk && !isDead) {
                 lastStepPressed = string.Empty;
             }
+            leftTriggerDown = rightTriggerDown = bothKeysDown = false;
                    
             if (rb2d.velocity.x > maxSpeed) {
                 rb2d.velocity = new Vector2(maxSpeed, rb2d.velocity.y);

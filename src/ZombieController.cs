@@ -111,7 +111,6 @@ public class ZombieController : MonoBehaviour
         //If the zombie collider with the end of the level
         if (other.gameObject.tag == "WallCollider" && alive)
         {
-            Destroy(other.gameObject);
             KillZombie();
         }
 

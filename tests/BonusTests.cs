@@ -21,14 +21,14 @@ public class BonusTests
         Program.Start("Stage02_Bonus");
         string screen = Game.Do("wait 1", "press Return", "wait 0.1");
         Assert.Contains("StagelLabel: B o n u s \nStagelGoal: J u s t   R u n .   G o ! \nLabelBonusDrops: B o n u s   D r o p s\n", screen);
-        Assert.Contains("LabelTimer: 00:19", screen);
+        Assert.Contains("LabelTimer: 00:20", screen);
 
-        Game.Do("press LeftTrigger");
+        Game.Do("press LeftTrigger", "wait 0.02");
         float pushed = Hero.velocity.x;
         Assert.True(pushed > 0.5f);
-        Game.Do("wait 0.5");
+        Game.Do("press LeftTrigger", "wait 0.5");
         Assert.InRange(Hero.velocity.x, 0.01f, pushed - 0.1f);
-        Game.Do("hold A", "hold D", "wait 0.02", "release A", "release D");
+        Game.Do("hold A", "hold D", "wait 0.02", "release A", "release D", "wait 0.02");
         Assert.True(Hero.velocity.x > pushed);
         Steps(20);
         Assert.InRange(Hero.velocity.x, 3.1f, 5f);
@@ -75,10 +75,14 @@ public class BonusTests
     {
         Program.Start("Stage02_Bonus");
         Game.Do("wait 1", "press Space");
-        ZombieController zombie = WaveTests.Zombie(GameObject.Find("EndWall").transform.position.x - 2f, Direction.Right);
+        float x = GameObject.Find("EndWall").transform.position.x - 2f;
+        ZombieController zombie = WaveTests.Zombie(x, Direction.Right);
         Game.Do("wait 1.2");
         Assert.True(zombie.alive);
         Game.Do("wait 0.5");
+        Assert.False(zombie.alive);
+        zombie = WaveTests.Zombie(x, Direction.Right);
+        Game.Do("wait 1.7");
         Assert.False(zombie.alive);
     }
 }

@@ -79,7 +79,7 @@ public class EndlessTests
     }
 
     [Fact]
-    public void AMutantTouchCostsALifeUnlessTheHeroGetsAway()
+    public void AMutantTouchCostsALifeUnlessTheHeroGetsAwayOrShootsIt()
     {
         Program.Start("Stage01_Endless");
         MonsterController mutant = Mutant(0f);
@@ -96,6 +96,11 @@ public class EndlessTests
         Hero.position = Hero.position + new Vector3(20f, 0f, 0f);
         Game.Do("wait 1");
         Assert.False(mutant.attacking);
+        Assert.Equal(2, PlayerStats.Lifes);
+
+        mutant = Mutant(0f);
+        Game.Do("wait 1", "press Mouse0", "wait 1");
+        Assert.False(mutant.alive);
         Assert.Equal(2, PlayerStats.Lifes);
     }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -77,6 +78,12 @@ public class TitleTests
         Assert.Equal(1f - first, text.color.a);
         Game.Do("wait 0.5");
         Assert.Equal(first, text.color.a);
+
+        text.color = new Color(1f, 1f, 1f, 0.5f);
+        Assert.True(Task.Run(() => { text.gameObject.SetActive(false); text.gameObject.SetActive(true); }).Wait(5000));
+        Assert.Equal(0f, text.color.a);
+        Game.Do("wait 0.5");
+        Assert.Equal(1f, text.color.a);
     }
 
     [Fact]

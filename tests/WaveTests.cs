@@ -33,7 +33,7 @@ public class WaveTests
         Assert.DoesNotContain("txtEscape", screen);
         Assert.Contains("StagelLabel: W a v e   1 \n", screen);
         Assert.Contains("StagelGoal: S u r v i v e   3 0   s e c o n d s ! \n", screen);
-        Assert.Contains("LabelLifes: 3\nLabelBullets: 30 / 30\nLabelZombies: 0\nLabelMoney: 0\nLabelTimer: 00:29\n", screen);
+        Assert.Contains("LabelLifes: 3\nLabelBullets: 30 / 30\nLabelZombies: 0\nLabelMoney: 0\nLabelTimer: 00:30\n", screen);
         Assert.Contains("WaterBar: 99\nFoodBar: 99\n", screen);
         Assert.True(Hero.GetComponent<PlayerController>().canWalk);
     }
@@ -135,7 +135,7 @@ public class WaveTests
         PlayerStats.Lifes = 99;
         Game.Do("wait 1", "press Space", "wait 25");
         ZombieController[] zombies = Engine.Objects.Select(go => go.GetComponent<ZombieController>()).Where(z => z != null).ToArray();
-        string log = Game.Log("wait 4.2");
+        string log = Game.Log("wait 5.2");
         string screen = Program.Screen();
         Assert.Contains("LabelTimer: 00:00", screen);
         Assert.Contains("LabelCompleted: W a v e   C l e a r ! ", screen);

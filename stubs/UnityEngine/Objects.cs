@@ -246,6 +246,11 @@ namespace UnityEngine
             Engine.routines.ForEach(c => c.stopped |= c.owner == this && c.routine == routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.routines.ForEach(c => c.stopped |= c.owner == this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Engine.scaledTime + time });
