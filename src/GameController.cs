@@ -243,7 +243,7 @@ public class GameController : MonoBehaviour {
 
                     timer = 0;
                     timerIncrease = new WaitForSeconds(1f);
-                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
+                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer);
 
 
                     PlayerStats.Ammo = stageConfig.maxAmmo;
@@ -260,7 +260,7 @@ public class GameController : MonoBehaviour {
                     timer = stageConfig.timer;
 
                     timerDecrease = new WaitForSeconds(1f);
-                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
+                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer);
                     zombies = new List<GameObject>();
 
                     zombieRespaw = new WaitForSeconds(stageConfig.zombieRespawWaitForSeconds);
@@ -284,7 +284,7 @@ public class GameController : MonoBehaviour {
                     labelStageCompleted.GetComponent<Text>().text = AddSpaceString("Bonus Clear!");
 
                     timer = stageConfig.timer;
-                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
+                    labelTimer.GetComponent<Text>().text = ConvertToTime(timer);
 
                     timerDecrease = new WaitForSeconds(1f);
                     zombies = new List<GameObject>();
@@ -917,7 +917,7 @@ public class GameController : MonoBehaviour {
         while (true)
         {
             timer++;
-            labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
+            labelTimer.GetComponent<Text>().text = ConvertToTime(timer);
             // Runs under scaled time, one second per tick, and is not stopped when the stage
             // clears.
             yield return timerIncrease;
@@ -930,7 +930,7 @@ public class GameController : MonoBehaviour {
         {
             yield return timerDecrease;
             timer--;
-            labelTimer.GetComponent<Text>().text = ConvertToTime(timer).ToString();
+            labelTimer.GetComponent<Text>().text = ConvertToTime(timer);
         }
     }
 
