@@ -116,7 +116,7 @@ public class FinalScreenController : MonoBehaviour {
         StartCoroutine(ShowCredits());
       }
 
-      if (endingDone && endingDone && !returning) {
+      if (endingDone && !returning) {
         if (Input.GetMouseButton(0) || Input.GetKeyDown(KeyCode.Escape) ||
             Input.GetKeyDown(KeyCode.Return)) {
           // The return to the title waits 5 seconds, then goes through the camera's fade.
