@@ -93,8 +93,6 @@ public class GameController : MonoBehaviour {
 
     void Awake()
     {
-        // The same two settings are applied again at the end of Awake, so dropping either pair
-        // still leaves 60 fps with vsync off.
         QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = 60;
 
@@ -110,8 +108,6 @@ public class GameController : MonoBehaviour {
             // Runner/Endless/Normal code reads its transform and PlayerController.
             player = GameObject.Find("ZombieBot");
         }
-        QualitySettings.vSyncCount = 0;
-        Application.targetFrameRate = 60;
     }
 
     void OnApplicationQuit()
