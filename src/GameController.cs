@@ -940,7 +940,7 @@ public class GameController : MonoBehaviour {
 
         int numberDrop = UnityEngine.Random.Range(0, 6);
 
-        float receiver = UnityEngine.Random.Range(0f, 1f);
+        float roll = UnityEngine.Random.Range(0f, 1f);
 
         switch (numberDrop)
         {
@@ -954,7 +954,7 @@ public class GameController : MonoBehaviour {
                 // one-in-six type roll that is 3%, about 1.7% and about 1.2% per kill.
                 if (PlayerStats.Lifes < 3)
                 {
-                    if (receiver < .18f)
+                    if (roll < .18f)
                     {
                         if (gameMode.Equals(GameMode.Endless))
                         {
@@ -966,7 +966,7 @@ public class GameController : MonoBehaviour {
                 }
                 else if (PlayerStats.Lifes >= 3 && PlayerStats.Lifes <= 8)
                 {
-                    if (receiver < .1f)
+                    if (roll < .1f)
                     {
                         if (gameMode.Equals(GameMode.Endless))
                         {
@@ -978,7 +978,7 @@ public class GameController : MonoBehaviour {
                 }
                 else
                 {
-                    if (receiver < .07f)
+                    if (roll < .07f)
                     {
                         if (gameMode.Equals(GameMode.Endless))
                         {
@@ -992,7 +992,7 @@ public class GameController : MonoBehaviour {
 
             // Ammo
             case 1:
-                if (receiver < .75f)
+                if (roll < .75f)
                 {
                     posy = -4.7f;
 
@@ -1007,7 +1007,7 @@ public class GameController : MonoBehaviour {
                 break;
             // Water
             case 2:
-                if (receiver < .55f)
+                if (roll < .55f)
                 {
                     posy = -4.65f;
 
@@ -1021,7 +1021,7 @@ public class GameController : MonoBehaviour {
                 break;
             // Food
             case 3:
-                if (receiver < .35f)
+                if (roll < .35f)
                 {
                     posy = -4.65f;
 
@@ -1037,7 +1037,7 @@ public class GameController : MonoBehaviour {
 
             //Money
             case 4:
-                if (receiver < .75f)
+                if (roll < .75f)
                 {
                     posy = -4.7f;
 
